@@ -6,6 +6,7 @@ using ManagedEASYBus.EASYBusBefehle;
 using ManagedEASYBus.EASYBusFehlerMeldungen;
 using ManagedEASYBus.EASYBusPegelWandler;
 using ManagedEASYBus.GDUSB.GeraeetespezifischeFunktion;
+using GeraeetespezifischeFunktion = ManagedEASYBus.GDUSB.GeraeetespezifischeFunktion;
 
 namespace GDUSB1000.GDUSBBackgroundWorker
 {

@@ -64,11 +64,11 @@ namespace GDUSB1000.GDUSBBackgroundWorker
         private byte privbAdresse = 0;
         private ulong privui64ZyklusZeitInMilliSekunden = 1;
         private eGDUSBSignale privStartSignal;
-        private ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen privStartBedingung = ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen.keineStartBedingung;
+        private StartBedingungen.eStartBedingungen privStartBedingung = StartBedingungen.eStartBedingungen.SOFORT;
         private double privdblSchwellWert1;
         private double privdblSchwellWert2;
         private eGDUSBSignale privStoppSignal;
-        private ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung privStoppBedingung = ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.Zeit;
+        private StoppBedingungen.eStoppBedingung privStoppBedingung = StoppBedingungen.eStoppBedingung.STOPP_STOPPZEIT;
         private double privdblSchwellWert3;
         private double privdblSchwellWert4;
         private uint privui32StoppZeitInSekundenSchwellWert5 = 60;
@@ -997,13 +997,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         // Each threshold is sent only when the condition uses it. One-sided
                         // conditions send one value. The two-sided conditions send both threshold
                         // 1 and threshold 2.
-                        if (privStartBedingung != ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen.keineStartBedingung)
+                        if (privStartBedingung != StartBedingungen.eStartBedingungen.SOFORT)
                         {
-                            if (ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen.ErsterWertGrößer == privStartBedingung
+                            if (StartBedingungen.eStartBedingungen.T1_UEBERSCHRITTEN == privStartBedingung
                                 ||
-                                ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen.ErsterWertGrößerZweiterWertKleiner == privStartBedingung
+                                StartBedingungen.eStartBedingungen.T1_UEBERSCHRITTEN_ODER_T2_UNTERSCHRITTEN == privStartBedingung
                                 ||
-                                ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen.ErsterWertKleinerZweiterWertGrößer == privStartBedingung
+                                StartBedingungen.eStartBedingungen.ZWISCHEN_T1_UND_T2 == privStartBedingung
                                 )
                             {
                                 dblEinheit = 360;
@@ -1023,11 +1023,11 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                     privAusgehendesDatenPaket,
                                     privEingehendesDatenPaket);
                             }
-                            if (ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen.ErsterWertKleiner == privStartBedingung
+                            if (StartBedingungen.eStartBedingungen.T2_UNTERSCHRITTEN == privStartBedingung
                                 ||
-                                ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen.ErsterWertGrößerZweiterWertKleiner == privStartBedingung
+                                StartBedingungen.eStartBedingungen.T1_UEBERSCHRITTEN_ODER_T2_UNTERSCHRITTEN == privStartBedingung
                                 ||
-                                ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen.ErsterWertKleinerZweiterWertGrößer == privStartBedingung
+                                StartBedingungen.eStartBedingungen.ZWISCHEN_T1_UND_T2 == privStartBedingung
                                 )
                             {
                                 dblEinheit = 361;
@@ -1066,16 +1066,16 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             privEingehendesDatenPaket);
                         // With a time stop only the stop time in seconds is sent. With a threshold
                         // stop, thresholds 3 and 4 are chosen in the same way as for the start.
-                        if (privStoppBedingung != ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.keineStoppBedingung)
+                        if (privStoppBedingung != StoppBedingungen.eStoppBedingung.STOPP_MANUELL)
                         {
-                            if (ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.Zeit != privStoppBedingung)
+                            if (StoppBedingungen.eStoppBedingung.STOPP_STOPPZEIT != privStoppBedingung)
                             {
 
-                                if (ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.ErsterWertGrößer == privStoppBedingung
+                                if (StoppBedingungen.eStoppBedingung.STOPP_T1_UEBERSCHRITTEN == privStoppBedingung
                                 ||
-                                ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.ErsterWertGrößerZweiterWertKleiner == privStoppBedingung
+                                StoppBedingungen.eStoppBedingung.STOPP_T1_UEBERSCHRITTEN_ODER_T2_UNTERSCHRITTEN == privStoppBedingung
                                 ||
-                                ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.ErsterWertKleinerZweiterWertGrößer == privStoppBedingung
+                                StoppBedingungen.eStoppBedingung.STOPP_ZWISCHEN_T1_UND_T2 == privStoppBedingung
                                 )
                                 {
                                     dblEinheit = 362;
@@ -1095,11 +1095,11 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                         privAusgehendesDatenPaket,
                                         privEingehendesDatenPaket);
                                 }
-                                if (ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.ErsterWertKleiner == privStoppBedingung
+                                if (StoppBedingungen.eStoppBedingung.STOPP_T2_UNTERSCHRITTEN == privStoppBedingung
                                 ||
-                                ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.ErsterWertGrößerZweiterWertKleiner == privStoppBedingung
+                                StoppBedingungen.eStoppBedingung.STOPP_T1_UEBERSCHRITTEN_ODER_T2_UNTERSCHRITTEN == privStoppBedingung
                                 ||
-                                ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung.ErsterWertKleinerZweiterWertGrößer == privStoppBedingung
+                                StoppBedingungen.eStoppBedingung.STOPP_ZWISCHEN_T1_UND_T2 == privStoppBedingung
                                 )
                                 {
                                     dblEinheit = 363;
@@ -2044,11 +2044,11 @@ namespace GDUSB1000.GDUSBBackgroundWorker
             DateTime indtSynchronisierteZeit,
             UInt64 inui64ZyklusZeitInMilliSekunden,
             eGDUSBSignale inStartSignal,
-            ManagedEASYBus.GDUSB.StartBedingung.eStartBedingungen inStartBedingung,
+            StartBedingungen.eStartBedingungen inStartBedingung,
             double indblSchwellWert1,
             double indblSchwellWert2,
             eGDUSBSignale inStoppSignal,
-            ManagedEASYBus.GDUSB.StoppBedingung.eStoppBedingung inStoppBedingung,
+            StoppBedingungen.eStoppBedingung inStoppBedingung,
             double indblSchwellWert3,
             double indblSchwellWert4,
             UInt32 inui32SchwellWert5StoppZeitInSekunden,
