@@ -170,15 +170,15 @@ namespace GDUSB1000.Tests
         [Fact]
         public void PeriodischesSignalErgibtDieAtemPeriode()
         {
-            // 5 periods of 1 s at a cycle time of 20 ms
-            Vorbereiten(43, Enumerable.Range(0, 250).Select(i => 5 * Math.Sin(2 * Math.PI * i / 50)));
+            // Periods of 0.8 s for 3 s at a cycle time of 20 ms
+            Vorbereiten(43, Enumerable.Range(0, 150).Select(i => 5 * Math.Sin(2 * Math.PI * i / 40)));
             Starten(new clGDUSB1000AufzeichnungsParameter(43));
             privEinlesen.AtemPeriodeNeuErmittelnStarten(1);
             Assert.True(privMessungBeendet.WaitOne(15000));
-            Assert.True(Hilfen.WarteBis(() => privAtemPerioden.Count >= 3, 1000));
+            Assert.True(Hilfen.WarteBis(() => privAtemPerioden.Count >= 2, 1000));
 
             AtemPeriodeAbgeschlossenEventArgs letzte = privAtemPerioden.Last();
-            Assert.Equal(1.0, letzte.AtemPeriode.TotalSeconds, 2);
+            Assert.Equal(0.8, letzte.AtemPeriode.TotalSeconds, 2);
             Assert.Equal(-5, letzte.MinWert, 1);
             Assert.Equal(5, letzte.MaxWert, 1);
         }
