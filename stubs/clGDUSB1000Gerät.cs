@@ -4,7 +4,8 @@
 // the start acknowledgement 100000017, the actual start time as an OLE date, then one value per
 // cycle time (parameter 357, in real time) from the text file named by the environment variable
 // GDUSB1000_MESSWERTE (one number a line, invariant culture), and 100000019 when they are used up.
-// It does not evaluate start or stop conditions.
+// The two markers 100000017 and 100000019 carry the error code ErrorMesswert, the way
+// clGDUSBEinlesen reads them. It does not evaluate start or stop conditions.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -271,6 +272,8 @@ namespace ManagedEASYBus.GDUSB
                     }
                     clEASYBusDatenPaket paket = new clEASYBusDatenPaket();
                     paket.EASYBusDatenPaket(privbyAufzeichnungsAdresse, eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__Messwert, dblWert, 0, ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
+                    // The two markers, the first and the last packet, carry ErrorMesswert.
+                    paket.FehlerCode(0 == i32Paket || i32AllePakete - 1 == i32Paket ? eEASYBusFehlerMeldungen.ErrorMesswert : eEASYBusFehlerMeldungen.KeinFehler);
                     inEmpfangsPuffer.Enqueue(paket);
                 }
                 if (privi32GesendetePakete == i32AllePakete)

@@ -126,6 +126,8 @@ namespace GDUSB1000.Tests
             // Afterwards single values are polled again.
             Assert.True(Hilfen.WarteBis(() => privBus.Any(b => b.Item1 == eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__Messwert
                 && b.Item6 == eEASYBusFehlerMeldungen.KeinFehler && werte.Contains(b.Item4) && 2 == b.Item5), 3000));
+            // The device's stop marker 100000019 is no measured value.
+            Assert.DoesNotContain(privLiveWerte, l => l.MessWert >= 100000019 || l.MinWert >= 100000019 || l.MaxWert >= 100000019);
 
             uint ui32SerienNummer;
             double dblMin, dblMax;
