@@ -27,7 +27,7 @@ namespace GDUSB1000.Tests
         private readonly ManualResetEvent privDatenGespeichert = new ManualResetEvent(false);
         private readonly ConcurrentQueue<MessDatenEventArgs> privLiveWerte = new ConcurrentQueue<MessDatenEventArgs>();
         private readonly ConcurrentQueue<AtemPeriodeAbgeschlossenEventArgs> privAtemPerioden = new ConcurrentQueue<AtemPeriodeAbgeschlossenEventArgs>();
-        private readonly ConcurrentQueue<Tuple<eEASYBusBefehl, double, int, double, int, eEASYBusFehlerMeldungen>> privBus = new ConcurrentQueue<Tuple<eEASYBusBefehl, double, int, double, int, eEASYBusFehlerMeldungen>>();
+        private readonly ConcurrentQueue<Tuple<eEASYBusBefehl, double, int, double, int, eEASYBusFehlerMeldungen, DateTime>> privBus = new ConcurrentQueue<Tuple<eEASYBusBefehl, double, int, double, int, eEASYBusFehlerMeldungen, DateTime>>();
         private MessungBeendetEventArgs privMessungBeendetArgs;
 
         /// <summary>
@@ -48,13 +48,16 @@ namespace GDUSB1000.Tests
             privEinlesen.onMessungBeendet += (s, e) => { privMessungBeendetArgs = e; privMessungBeendet.Set(); };
             privEinlesen.onDatenSpeichernBeendet += (s, e) => privDatenGespeichert.Set();
             privEinlesen.onEASYBusDatenÜbertragungBeendet += (s, e) => privBus.Enqueue(Tuple.Create(e.AusgehendesDatenPaket.EASYBusBefehl(),
-                e.AusgehendesDatenPaket.FloatWert(), e.AusgehendesDatenPaket.IntegerWert(), e.EingehendesDatenPaket.FloatWert(), e.EingehendesDatenPaket.IntegerWert(), e.EingehendesDatenPaket.FehlerCode()));
+                e.AusgehendesDatenPaket.FloatWert(), e.AusgehendesDatenPaket.IntegerWert(), e.EingehendesDatenPaket.FloatWert(), e.EingehendesDatenPaket.IntegerWert(), e.EingehendesDatenPaket.FehlerCode(), DateTime.UtcNow));
             return privEinlesen.GDUSB1000Abstrahierung;
         }
 
-        private void Starten(clGDUSB1000AufzeichnungsParameter inParameter)
+        /// <summary>
+        /// The recording starts 5 s after the synchronised time; a time 5 s in the past starts it at once.
+        /// </summary>
+        private void Starten(DateTime indtSynchronisierteZeit, clGDUSB1000AufzeichnungsParameter inParameter)
         {
-            privEinlesen.StarteSchnelleDatenAufzeichnung(DateTime.UtcNow, ZyklusZeitInMs, inParameter.StartSignal, inParameter.StartBedingung,
+            privEinlesen.StarteSchnelleDatenAufzeichnung(indtSynchronisierteZeit, ZyklusZeitInMs, inParameter.StartSignal, inParameter.StartBedingung,
                 inParameter.dblSchwellWert1, inParameter.dblSchwellWert2, inParameter.StoppSignal, inParameter.StoppBedingung,
                 inParameter.dblSchwellWert3, inParameter.dblSchwellWert4, inParameter.ui32StoppZeitInSekunden, "Test", false);
         }
@@ -108,7 +111,8 @@ namespace GDUSB1000.Tests
         {
             double[] werte = Enumerable.Range(0, 30).Select(i => i / 10.0).Concat(new[] { 50.0 }).ToArray();
             GDUSB1000Abstrahierung gerät = Vorbereiten(41, werte);
-            Starten(new clGDUSB1000AufzeichnungsParameter(41, eGDUSBSignale.MessWert, eStartBedingungen.T1_UEBERSCHRITTEN, eGDUSBSignale.MittelWert, false,
+            DateTime dtSynchronisierteZeit = DateTime.UtcNow;
+            Starten(dtSynchronisierteZeit, new clGDUSB1000AufzeichnungsParameter(41, eGDUSBSignale.MessWert, eStartBedingungen.T1_UEBERSCHRITTEN, eGDUSBSignale.MittelWert, false,
                 1.5, 0, eStoppBedingung.STOPP_STOPPZEIT, eGDUSBSignale.MessWert, 0, 0, 30, 0));
             Assert.True(privMessungBeendet.WaitOne(10000));
             Assert.Equal(eEASYBusFehlerMeldungen.KeinFehler, privMessungBeendetArgs.EASYBusFehlerCode);
@@ -120,7 +124,8 @@ namespace GDUSB1000.Tests
             Assert.Contains(privBus, b => (int)b.Item1 == 4088 && 360 == b.Item2 && 150 == b.Item3);
             Assert.Contains(privBus, b => (int)b.Item1 == 4088 && 364 == b.Item2 && 30 == b.Item3);
             Assert.DoesNotContain(privBus, b => (int)b.Item1 == 4088 && 361 == b.Item2);
-            Assert.Contains(privBus, b => (int)b.Item1 == 4088 && 356 == b.Item2 && 1 == b.Item3);
+            // The recording starts no earlier than 5 s after the synchronised time.
+            Assert.Contains(privBus, b => (int)b.Item1 == 4088 && 356 == b.Item2 && 1 == b.Item3 && b.Item7 >= dtSynchronisierteZeit.AddSeconds(5));
             // Live values came while the device streamed.
             Assert.Contains(privLiveWerte, l => l.MinWert <= l.MessWert && l.MessWert <= l.MaxWert && werte.Contains(l.MinWert));
             // Afterwards single values are polled again.
@@ -156,7 +161,7 @@ namespace GDUSB1000.Tests
         {
             Vorbereiten(42, Enumerable.Repeat(1.0, 1000), "Patient");
             privEinlesen.TracheostomaGUI = true;
-            Starten(new clGDUSB1000AufzeichnungsParameter(42));
+            Starten(DateTime.UtcNow.AddSeconds(-5), new clGDUSB1000AufzeichnungsParameter(42));
             Assert.True(Hilfen.WarteBis(() => privLiveWerte.Count > 0, 5000));
             privEinlesen.AufzeichnungManuellBeenden();
 
@@ -174,7 +179,7 @@ namespace GDUSB1000.Tests
         {
             // Periods of 0.8 s for 3 s at a cycle time of 20 ms
             Vorbereiten(43, Enumerable.Range(0, 150).Select(i => 5 * Math.Sin(2 * Math.PI * i / 40)));
-            Starten(new clGDUSB1000AufzeichnungsParameter(43));
+            Starten(DateTime.UtcNow.AddSeconds(-5), new clGDUSB1000AufzeichnungsParameter(43));
             privEinlesen.AtemPeriodeNeuErmittelnStarten(1);
             Assert.True(privMessungBeendet.WaitOne(15000));
             Assert.True(Hilfen.WarteBis(() => privAtemPerioden.Count >= 2, 1000));
@@ -189,7 +194,7 @@ namespace GDUSB1000.Tests
         public void ThreadsBeendenBeendetEineLaufendeAufzeichnung()
         {
             Vorbereiten(44, Enumerable.Repeat(1.0, 1000));
-            Starten(new clGDUSB1000AufzeichnungsParameter(44));
+            Starten(DateTime.UtcNow.AddSeconds(-5), new clGDUSB1000AufzeichnungsParameter(44));
             Assert.True(Hilfen.WarteBis(() => privLiveWerte.Count > 0, 5000));
             privEinlesen.ThreadsBeenden(false);
             Assert.True(Hilfen.WarteBis(() => !privEinlesen.ThreadLäuft, 2000));

@@ -1144,9 +1144,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         //Setze Status auf Schnelle Datenaufzeichnung Läuft
                         dblEinheit = 356;
                         i32KennungDerSicherheit = 1;
-                        // The return value of AddSeconds is not assigned, so the next wait uses
-                        // the unchanged uhrzeit.
-                        uhrzeit.AddSeconds(5);
+                        uhrzeit = uhrzeit.AddSeconds(5);
                         // Warte auf exakte Uhrzeit 
                         // und setze parallel die Start-Zeit
                         while (DateTime.UtcNow < uhrzeit)
@@ -1188,8 +1186,8 @@ namespace GDUSB1000.GDUSBBackgroundWorker
 
                         dblCPULast = pfcCPULastÜberwachung.NextValue();
 
-                        // The timeout measure starts at the requested start time, so a start time
-                        // in the past shortens the first wait.
+                        // The timeout measure starts at the requested start time plus 5 s, so a
+                        // start time in the past shortens the first wait.
                         dtLetzterDatenEmpfangsZeitPunkt = uhrzeit;
                         DateTime dtJetztZeit = DateTime.UtcNow;
 
@@ -1672,7 +1670,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             }
                             sqlite_conn.Open();
                             // With no counted values, the stop time written is the requested
-                            // synchronised start time instead of a computed value.
+                            // synchronised start time plus 5 s instead of a computed value.
                             if (0 < dblMessungsZeitInMs)
                             {
                                 sqlite_cmd.CommandText = string.Format(System.Globalization.CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzahlderwerte = {0}, stoppzeit = \"{1:yyyy-MM-dd HH:mm:ss.fff}\"", privui64Index, DateTime.FromOADate(dblStoppZeit));
