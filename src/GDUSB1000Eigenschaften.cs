@@ -419,6 +419,17 @@ namespace GDUSB1000
                     strJson += string.Format("null, \"ErrorCode\": {0}", (Int32)eEASYBusErrorCode);
                 }
 
+                eEASYBusErrorCode = StoppZeitLesen(out i32IntegerWert);
+                strJson += "},\r\n\"StoppZeit\": { \"Value\": ";
+                if (eEASYBusErrorCode == 0)
+                {
+                    strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", i32IntegerWert);
+                }
+                else
+                {
+                    strJson += string.Format("null, \"ErrorCode\": {0}", (Int32)eEASYBusErrorCode);
+                }
+
                 eEASYBusErrorCode = StoppVerzögerungLesen(out i32IntegerWert);
                 strJson += "},\r\n\"StoppVerzögerung\": { \"Value\": ";
                 if (eEASYBusErrorCode == 0)

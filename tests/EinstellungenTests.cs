@@ -96,12 +96,24 @@ namespace GDUSB1000.Tests
                 eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__54_MeereshöheSetzen,
                 eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__39_MeereshöheKorrekturAktiv }, antworten.Select(a => a.Item1).ToArray());
             Assert.Equal(1.5, antworten.ElementAt(1).Item2);
+            // Each read-back goes to its own value; the display range stays unread.
+            GDUSB1000Abstrahierung gerät = einlesen.GDUSB1000Abstrahierung;
+            double dblWert;
+            int i32Wert;
+            Assert.Equal(eEASYBusFehlerMeldungen.KeinFehler, gerät.Offset.Wert(out dblWert));
+            Assert.Equal(1.5, dblWert);
+            Assert.Equal(eEASYBusFehlerMeldungen.KeinFehler, gerät.Scale.Wert(out dblWert));
+            Assert.Equal(1, dblWert);
+            Assert.Equal(eEASYBusFehlerMeldungen.KeinFehler, gerät.TiefPassFilter(out i32Wert));
+            Assert.Equal(250, i32Wert);
+            Assert.Equal(eEASYBusFehlerMeldungen.KeinFehler, gerät.MeeresHöhe(out i32Wert));
+            Assert.Equal(eEASYBusFehlerMeldungen.KeinFehler, gerät.MeeresHöhenKorrekturAktiv(out i32Wert));
+            Assert.Equal(eEASYBusFehlerMeldungen.Initialisierung, gerät.AnzeigeBereichMin.Wert(out dblWert));
 
             // The zero reset takes the offset back.
             Hilfen.WertSetzen(einlesen, eEASYBusBefehl.WSS96_NullabgleichAufheben, 0, 0);
-            double dblOffset;
-            Hilfen.EinstellungenGelesen(33).GDUSB1000Abstrahierung.Offset.Wert(out dblOffset);
-            Assert.Equal(0, dblOffset);
+            Hilfen.EinstellungenGelesen(33).GDUSB1000Abstrahierung.Offset.Wert(out dblWert);
+            Assert.Equal(0, dblWert);
         }
 
         [Fact]
@@ -110,8 +122,10 @@ namespace GDUSB1000.Tests
             GDUSB1000Abstrahierung gerät = new GDUSB1000Abstrahierung(34);
             Exception ausnahme = Assert.Throws<Exception>(() => gerät.ÄndereWertÜberEASYBus(34, 1, eEASYBusBefehl.WSS96_GeraeteSpezifischeFunktion, 77, 0));
             Assert.Equal("Gerätespezifische Funktion nicht bekannt", ausnahme.Message);
+            Assert.False(gerät.Kommunikation.ComPortIstGeoeffnet());
             // A defined function that has no cached value is refused the same way.
             Assert.Throws<Exception>(() => gerät.ÄndereWertÜberEASYBus(34, 1, eEASYBusBefehl.WSS96_GeraeteSpezifischeFunktion, (int)eGeraeetespezifischeFunktion.MeanSelevelCompensationActive, 1));
+            Assert.False(gerät.Kommunikation.ComPortIstGeoeffnet());
         }
 
         [Fact]
@@ -127,7 +141,8 @@ namespace GDUSB1000.Tests
             Assert.Equal(eEASYBusFehlerMeldungen.Initialisierung, einlesen.GDUSB1000Abstrahierung.ZyklusZeit(out i32Wert));
 
             Hilfen.WertSetzen(einlesen, eEASYBusBefehl.GeraeteSpezifischeFunktion, (int)eGeraeetespezifischeFunktion.MeanSelevelCompensationActive, 0);
-            Assert.Equal(new[] { eEASYBusFehlerMeldungen.SchnittstelleNichtGeoeffnet }, fehler.ToArray());
+            Hilfen.WertSetzen(einlesen, eEASYBusBefehl.WSS96_GeraeteSpezifischeFunktion, (int)eGeraeetespezifischeFunktion.SpeicherungszyklusdesTiefpassfiltersimSekunden, 25);
+            Assert.Equal(new[] { eEASYBusFehlerMeldungen.SchnittstelleNichtGeoeffnet, eEASYBusFehlerMeldungen.SchnittstelleNichtGeoeffnet }, fehler.ToArray());
         }
 
         [Fact]

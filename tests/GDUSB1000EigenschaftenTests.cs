@@ -47,6 +47,7 @@ namespace GDUSB1000.Tests
             GDUSB1000Eigenschaften eigenschaften = new GDUSB1000Eigenschaften("\\\\.\\COM10");
             eigenschaften.TiefPassFilterWertSetzen(eEASYBusFehlerMeldungen.KeinFehler, 2.5);
             eigenschaften.ZyklusZeitSetzen(eEASYBusFehlerMeldungen.ErrorMesswert, 10);
+            eigenschaften.StoppZeitSetzen(eEASYBusFehlerMeldungen.KeinFehler, 30);
 
             Dictionary<string, object> json = (Dictionary<string, object>)new JavaScriptSerializer().DeserializeObject(eigenschaften.JSON);
 
@@ -58,6 +59,7 @@ namespace GDUSB1000.Tests
             Dictionary<string, object> zyklusZeit = (Dictionary<string, object>)json["ZyklusZeit"];
             Assert.Null(zyklusZeit["Value"]);
             Assert.Equal((int)eEASYBusFehlerMeldungen.ErrorMesswert, zyklusZeit["ErrorCode"]);
+            Assert.Equal("30", ((Dictionary<string, object>)json["StoppZeit"])["Value"]);
             // A value never set has not been read from the device yet.
             Dictionary<string, object> stoppVerzögerung = (Dictionary<string, object>)json["StoppVerzögerung"];
             Assert.Null(stoppVerzögerung["Value"]);

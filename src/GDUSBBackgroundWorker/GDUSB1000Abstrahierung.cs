@@ -105,21 +105,21 @@ namespace GDUSB1000.GDUSBBackgroundWorker
             return functionReturnValue;
         }
 
-        private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privTiefPassFilter;
+        internal ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privTiefPassFilter;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen TiefPassFilter(out int outi32IntegerWert)
         {
             ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
             privTiefPassFilter.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
-        private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privMeeresHöhenKorrekturAktiv;
+        internal ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privMeeresHöhenKorrekturAktiv;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen MeeresHöhenKorrekturAktiv(out int outi32IntegerWert)
         {
             ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
             privMeeresHöhenKorrekturAktiv.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
-        private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privMeeresHöhe;
+        internal ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privMeeresHöhe;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen MeeresHöhe(out int outi32IntegerWert)
         {
             ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
@@ -391,8 +391,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         //Werte auf Anwendungssoftware  konvertierien
                         ausgehend.EASYBusDatenPaket(inui8Adresse, inEASYBusBefehl, indblFloatWert, ini32IntegerWert, ePegelWandler.SolexSPO_6);
                         // This first exchange sends the caller's float value as given, before the
-                        // 256 offset is applied, and only its error code is kept in FehlerCode.
-                        // The stored values below are set with that error code, not with the error
+                        // 256 offset is applied. The stored values below are set with the error
                         // code of the second exchange.
                         privKommunikation.SendeDatenPaketUeberSchnittstelle(ref ausgehend);
                         eingehend = privKommunikation.HoleDatenPaketVonSchnittstelle(ref ausgehend);
@@ -419,6 +418,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             ausgehend.EASYBusDatenPaket(inui8Adresse, eEASYBusBefehl.WSS96_GeraeteSpezifischeFunktion, fWert, iWert, ePegelWandler.SolexSPO_6);
                             privKommunikation.SendeDatenPaketUeberSchnittstelle(ref ausgehend);
                             eingehend = privKommunikation.HoleDatenPaketVonSchnittstelle(ref ausgehend);
+                            FehlerCode = eingehend.FehlerCode();
 
                             switch (geraeetespezifischeFunktion)
                             {
@@ -452,7 +452,8 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 default:
                                     // Only the nine functions that have a cached field are
                                     // accepted. Any other defined code throws here, after the
-                                    // packet was already sent and with the port still open.
+                                    // packet was already sent; the port is closed first.
+                                    privKommunikation.PortSchliessen();
                                     throw new Exception("Gerätespezifische Funktion nicht bekannt");
                             }
                             
@@ -466,13 +467,19 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         }
                         else
                         {
-                            // An unknown function code throws while the port is still open, so
-                            // PortSchliessen below is skipped and no event is raised for this
-                            // call.
+                            // An unknown function code closes the port and throws, so no event
+                            // is raised for this call.
+                            privKommunikation.PortSchliessen();
                             throw new Exception("Gerätespezifische Funktion nicht bekannt");
                         }
 
                         FehlerCode = privKommunikation.PortSchliessen();
+                    }
+                    else
+                    {
+                        //'Die serielle Schnittstelle konnte nicht geöffnet werden!
+                        eingehend.FehlerCode(FehlerCode);
+                        EASYBusEventAuslösen(onEASYBusDatenÜbertragungBeendet, privKommunikation.ComPortNummer(), inui8Adresse, ausgehend, eingehend);
                     }
                     break;
                 case eEASYBusBefehl.GeraeteSpezifischeFunktion:

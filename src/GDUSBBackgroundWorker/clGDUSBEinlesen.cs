@@ -2013,11 +2013,29 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                         privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                         privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
-                        // Every read-back value is stored through AnzeigeBereichMin.WertSetzen,
-                        // whatever command was sent.
-                        privGDUSB1000Abstrahierung.AnzeigeBereichMin.WertSetzen(privEingehendesDatenPaket.FehlerCode(),
-                                                                                         privEingehendesDatenPaket.FloatWert(),
-                                                                                         privEingehendesDatenPaket.IntegerWert());
+                        // Every read-back value is stored in the value of the command that was sent.
+                        switch (tmpEASYBefehl)
+                        {
+                            case eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__40_Offset:
+                                privGDUSB1000Abstrahierung.Offset.WertSetzen(privEingehendesDatenPaket.FehlerCode(),
+                                                                                 privEingehendesDatenPaket.FloatWert(),
+                                                                                 privEingehendesDatenPaket.IntegerWert());
+                                break;
+                            case eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__41_Scale:
+                                privGDUSB1000Abstrahierung.Scale.WertSetzen(privEingehendesDatenPaket.FehlerCode(),
+                                                                                privEingehendesDatenPaket.FloatWert(),
+                                                                                privEingehendesDatenPaket.IntegerWert());
+                                break;
+                            case eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__56_GDUSBSetzeTiefPassFilter:
+                                privGDUSB1000Abstrahierung.privTiefPassFilter.WertSetzen(privEingehendesDatenPaket.FehlerCode(), privEingehendesDatenPaket.IntegerWert());
+                                break;
+                            case eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__54_MeereshöheSetzen:
+                                privGDUSB1000Abstrahierung.privMeeresHöhe.WertSetzen(privEingehendesDatenPaket.FehlerCode(), privEingehendesDatenPaket.IntegerWert());
+                                break;
+                            case eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__39_MeereshöheKorrekturAktiv:
+                                privGDUSB1000Abstrahierung.privMeeresHöhenKorrekturAktiv.WertSetzen(privEingehendesDatenPaket.FehlerCode(), privEingehendesDatenPaket.IntegerWert());
+                                break;
+                        }
                         if (onEASYBusDatenÜbertragungBeendet != null)
                         {
                             onEASYBusDatenÜbertragungBeendet(null,
