@@ -326,7 +326,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
 
                                 // The next four rows fill the mean, minimum-peak and maximum-peak
                                 // columns and the column after them, two values per row. A short
-                                // final group leaves the missing columns unset.
+                                // final group leaves the missing columns NULL.
                                 for (int i = 4; 0 < i; i--)
                                 {
                                     if (sqlite_datareader_mem.Read())
@@ -337,6 +337,10 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                         sqlite_cmd.CommandText = sqlite_cmd.CommandText + string.Format(System.Globalization.NumberFormatInfo.InvariantInfo,
                                             ", {0}, {1}",
                                             Mes_FehlerCode, Mes_Wert);
+                                    }
+                                    else
+                                    {
+                                        sqlite_cmd.CommandText = sqlite_cmd.CommandText + ", NULL, NULL";
                                     }
                                 }
                                 sqlite_cmd.CommandText = sqlite_cmd.CommandText + ");";
@@ -507,12 +511,10 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 {
                                     if (privdtStartZeit.Add(privtsWarteZeit) <= System.DateTime.UtcNow)
                                     {
-                                        // The range is the sum of the absolute extremes, not max
-                                        // minus min. For example, max 3 and min -1 give 4 and a
-                                        // band of 1, so the upper limit is 2 and the lower limit
-                                        // 0. If both extremes have the same sign, this sum is
-                                        // larger than the real spread.
-                                        privdblBand = Math.Abs(privdblErmittelterMaxWert) + Math.Abs(privdblErmittelterMinWert);//Bereich
+                                        // The range is max minus min. For example, max 3 and min
+                                        // -1 give 4 and a band of 1, so the upper limit is 2 and
+                                        // the lower limit 0.
+                                        privdblBand = privdblErmittelterMaxWert - privdblErmittelterMinWert;//Bereich
                                         privdblBand = (privdblBand * 25) / 100;//25% vom Bereich
                                         privdblMaxGrenze = privdblErmittelterMaxWert - privdblBand;
                                         privdblMinGrenze = privdblErmittelterMinWert + privdblBand;
@@ -1259,11 +1261,14 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                         #region zweiter Wert (tatsächliche Startzeit)
                                         else if (1 == privui64Index)
                                         {
-                                            // This wait has no timeout and no manual-end check. If
-                                            // the device never sends the start-time packet, this
-                                            // thread stays here until it is aborted.
+                                            // This wait has no timeout. If the device never sends
+                                            // the start-time packet, only a manual end leaves it.
                                             while (privGDUSB1000Abstrahierung.Kommunikation.VorhandeneDatenBytes() < 6)
                                             {
+                                                if (bAufzeichnungManuellBeenden)
+                                                {
+                                                    break;
+                                                }
                                                 Thread.Sleep(0);
                                             }
                                             dtJetztZeit = DateTime.UtcNow;
@@ -1501,15 +1506,17 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                                     else
                                                     {
                                                         // In the second mode these markers advance the
-                                                        // index. In normal mode this adds a second increment
-                                                        // for the same packet.
+                                                        // index. In normal mode the packet was counted above.
                                                         if (
                                                             (eEASYBusFehlerMeldungen.ErrorMesswert == tmpEASYBusDatenPaket.FehlerCode())
                                                             &&
                                                             (100000018 == (int)tmpEASYBusDatenPaket.FloatWert())
                                                         )
                                                         {
-                                                            privui64Index++;
+                                                            if (!bNeueEinzelneMessWerte)
+                                                            {
+                                                                privui64Index++;
+                                                            }
                                                         }
                                                         else
                                                         {
@@ -1665,7 +1672,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             double dblStoppZeit = dblMessungsZeitInMs + dblSekundenMessZeit;
                             if (privbVerwendeSoftwareErmittelteStartZeit)
                             {
-                                dblStoppZeit = dblMessungsZeitInMs + dblSekundenMessZeit;
+                                dblStoppZeit = dblMessungsZeitInMs + dtJetztZeit.ToOADate();
                                 privdblStartZeit = dtJetztZeit.ToOADate();
                             }
                             sqlite_conn.Open();
