@@ -395,7 +395,6 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         // code of the second exchange.
                         privKommunikation.SendeDatenPaketUeberSchnittstelle(ref ausgehend);
                         eingehend = privKommunikation.HoleDatenPaketVonSchnittstelle(ref ausgehend);
-                        FehlerCode = eingehend.FehlerCode();
 
                         double fWert = indblFloatWert;
                         int iWert = ini32IntegerWert;
