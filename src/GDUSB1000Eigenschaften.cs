@@ -303,9 +303,9 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = MeterÜberNormalHöhenNullKorrekturAktivLesen(out i32IntegerWert);
                 strJson += "\"HöhenKorrekturAktiv\": { \"Value\": ";
-                // Comparing with 0 treats error code 0 as success. Only in that case is the value
-                // written, and it is written as a quoted string, for example "Value": "1".
-                if (eEASYBusErrorCode == 0)
+                // Only KeinFehler counts as success. Only in that case is the value written, and
+                // it is written as a quoted string, for example "Value": "1".
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", i32IntegerWert);
                 }
@@ -318,7 +318,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = MeterÜberNormalHöhenNullLesen(out i32IntegerWert);
                 strJson += "},\r\n\"HöhenKorrektur\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", i32IntegerWert);
                 }
@@ -329,7 +329,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = TiefPassFilterWertLesen(out dblFloatWert);
                 strJson += "},\r\n\"TiefPassFilter\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     // InvariantCulture guarantees a decimal point (for example 12.5, not 12,5)
                     // regardless of the system culture.
@@ -342,7 +342,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = ZyklusZeitLesen(out i32IntegerWert);
                 strJson += "},\r\n\"ZyklusZeit\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", i32IntegerWert);
                 }
@@ -353,7 +353,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = StartBedingungLesen(out eStartBedingung);
                 strJson += "},\r\n\"StartBedingung\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     // The enum is written as its integer value, not as its name, so consumers see
                     // numbers like 0.
@@ -366,7 +366,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = SchwellWert1Lesen(out dblFloatWert);
                 strJson += "},\r\n\"SchwellWert1\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", dblFloatWert);
                 }
@@ -377,7 +377,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = SchwellWert2Lesen(out dblFloatWert);
                 strJson += "},\r\n\"SchwellWert2\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", dblFloatWert);
                 }
@@ -388,7 +388,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = StoppBedingungLesen(out eStoppBedingung);
                 strJson += "},\r\n\"StoppBedingung\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", (Int32)eStoppBedingung);
                 }
@@ -399,7 +399,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = SchwellWert3Lesen(out dblFloatWert);
                 strJson += "},\r\n\"SchwellWert3\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", dblFloatWert);
                 }
@@ -410,7 +410,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = SchwellWert4Lesen(out dblFloatWert);
                 strJson += "},\r\n\"SchwellWert4\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", dblFloatWert);
                 }
@@ -421,7 +421,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = StoppZeitLesen(out i32IntegerWert);
                 strJson += "},\r\n\"StoppZeit\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", i32IntegerWert);
                 }
@@ -432,7 +432,7 @@ namespace GDUSB1000
 
                 eEASYBusErrorCode = StoppVerzögerungLesen(out i32IntegerWert);
                 strJson += "},\r\n\"StoppVerzögerung\": { \"Value\": ";
-                if (eEASYBusErrorCode == 0)
+                if (eEASYBusErrorCode == eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     strJson += string.Format(CultureInfo.InvariantCulture, "\"{0}\", \"ErrorCode\": 0", i32IntegerWert);
                 }

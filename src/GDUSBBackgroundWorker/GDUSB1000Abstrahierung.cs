@@ -47,60 +47,60 @@ namespace GDUSB1000.GDUSBBackgroundWorker
         private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privSchwellWert1;
         /// <summary>
         /// Each getter returns the error code stored with the last read or write of its value.
-        /// Before any transfer it returns -253, and the out value should then be ignored.
+        /// Before any transfer it returns Initialisierung, and the out value should then be ignored.
         /// </summary>
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen SchwellWert1(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privSchwellWert1.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privSchwellWert2;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen SchwellWert2(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privSchwellWert2.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privSchwellWert3;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen SchwellWert3(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privSchwellWert3.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privSchwellWert4;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen SchwellWert4(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privSchwellWert4.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privStoppZeit;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen StoppZeit(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privStoppZeit.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privStoppBedingung;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen StoppBedingung(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privStoppBedingung.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privStartBedingung;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen StartBedingung(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privStartBedingung.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         private ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privZyklusZeit;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen ZyklusZeit(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privZyklusZeit.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
@@ -108,21 +108,21 @@ namespace GDUSB1000.GDUSBBackgroundWorker
         internal ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privTiefPassFilter;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen TiefPassFilter(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privTiefPassFilter.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         internal ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privMeeresHöhenKorrekturAktiv;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen MeeresHöhenKorrekturAktiv(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privMeeresHöhenKorrekturAktiv.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
         internal ManagedEASYBus.EASYBusEigenschaften.clEASYBusIntegerWert privMeeresHöhe;
         public ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen MeeresHöhe(out int outi32IntegerWert)
         {
-            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = (ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen)(-253);
+            ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen functionReturnValue = ManagedEASYBus.EASYBusFehlerMeldungen.eEASYBusFehlerMeldungen.Initialisierung;
             privMeeresHöhe.WertLesen(out functionReturnValue, out outi32IntegerWert);
             return functionReturnValue;
         }
@@ -190,7 +190,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                 short i16AnzVersuche = 5;
 
                 //Lesen der Seriennummmer
-                FehlerCode = (eEASYBusFehlerMeldungen)(-253);
+                FehlerCode = eEASYBusFehlerMeldungen.Initialisierung;
                 while (FehlerCode != eEASYBusFehlerMeldungen.KeinFehler)
                 {
                     privKommunikation.Schlafen(50);
@@ -494,7 +494,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         FehlerCode = eingehend.FehlerCode();
                         //'Den Wert nochmal an den SchwerhöhenAktiv übergeben, da das Gerät eigentlich zu langsam
                         //'für eine weitere Abfrage ist !!!
-                        if (32 == (Int32)eingehend.FloatWert())
+                        if ((Int32)eGeraeetespezifischeFunktion.MeanSelevelCompensationActive == (Int32)eingehend.FloatWert())
                         {
                             privMeeresHöhenKorrekturAktiv.WertSetzen(eingehend.FehlerCode(), eingehend.IntegerWert());
                         }

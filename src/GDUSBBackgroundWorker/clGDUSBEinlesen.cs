@@ -103,7 +103,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
         double dblCPULast;
         PerformanceCounter pfcCPULastÜberwachung;
 
-        private eEASYBusFehlerMeldungen privEASYBusFehlerCode = 0;
+        private eEASYBusFehlerMeldungen privEASYBusFehlerCode = eEASYBusFehlerMeldungen.KeinFehler;
         private double privdblMittelWert = 0;
         private double privdblMinWert = 0;
         private double privdblMaxWert = 0;
@@ -251,13 +251,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                     //double
                                     double Mes_Wert = sqlite_datareader_mem.GetDouble(2);
                                     // Values outside the device's measuring range that carry no
-                                    // error code are marked with code -36 and value 100000018.
+                                    // error code are marked with ErrorMesswert and value 100000018.
                                     // Rows that already have an error code are left as they are.
                                     if (Mes_Wert < dblMessBereichMin || Mes_Wert > dblMessBereichMax)
                                     {
                                         if (Mes_FehlerCode == 0)
                                         {
-                                            Mes_FehlerCode = -36;
+                                            Mes_FehlerCode = (int)eEASYBusFehlerMeldungen.ErrorMesswert;
                                             Mes_Wert = 100000018;
                                         }
                                     }
@@ -1927,7 +1927,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
             }
             // A write of command 4088 with the value 90 restarts single-value polling. Any running
             // poller is aborted first.
-            if (4088 == (int)e.AusgehendesDatenPaket.EASYBusBefehl() && 90 == (double)e.AusgehendesDatenPaket.FloatWert())
+            if (privBefehlSchnelleDatenAufzeichnungParameter == e.AusgehendesDatenPaket.EASYBusBefehl() && 90 == e.AusgehendesDatenPaket.FloatWert())
             {
                 if (privEinzelMessWerteEinlesenThread != null && privEinzelMessWerteEinlesenThread.IsAlive)
                 {
