@@ -318,7 +318,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 //Integer
                                 int Mes_FehlerCode = sqlite_datareader_mem.GetInt32(1);
                                 //double
-                                double Mes_Wert = (double)sqlite_datareader_mem.GetDouble(2);
+                                double Mes_Wert = sqlite_datareader_mem.GetDouble(2);
 
                                 sqlite_cmd.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo,
                                     "INSERT INTO messwerte (zeit, messwertfehlercode, messwert, mittelwertfehlercode, mittelwert, minpeakwertfehlercode, minpeakwert, maxpeakwertfehlercode, maxpeakwert) VALUES('{0:yyyy-MM-dd HH:mm:ss.fff}'",
@@ -333,7 +333,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                     {
                                         signedIndex = sqlite_datareader_mem.GetInt64(0);
                                         Mes_FehlerCode = sqlite_datareader_mem.GetInt32(1);
-                                        Mes_Wert = (double)sqlite_datareader_mem.GetDouble(2);
+                                        Mes_Wert = sqlite_datareader_mem.GetDouble(2);
                                         sqlite_cmd.CommandText = sqlite_cmd.CommandText + string.Format(System.Globalization.NumberFormatInfo.InvariantInfo,
                                             ", {0}, {1}",
                                             Mes_FehlerCode, Mes_Wert);
@@ -439,7 +439,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                 privbErstePeriodeErmittelt = false;
                 privAktuellerZustand = eZustände.Init;
                 // The learning window is in whole seconds, from 0 to 65535.
-                privtsWarteZeit = new TimeSpan(0, 0, (int)inui16ErmittlungsZeit);
+                privtsWarteZeit = new TimeSpan(0, 0, inui16ErmittlungsZeit);
                 privdblErmittelterMaxWert = System.Double.MinValue;
                 privdblErmittelterMinWert = System.Double.MaxValue;
                 privdtMinZeit = System.DateTime.MinValue; ;
@@ -1314,7 +1314,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                             // first value keeps the normal mode, where every
                                             // packet advances the index once.
                                             if (
-                                                 ((int)eEASYBusFehlerMeldungen.ErrorMesswert == (int)tmpEASYBusFehlerCode)
+                                                 (eEASYBusFehlerMeldungen.ErrorMesswert == tmpEASYBusFehlerCode)
                                                  &&
                                                  (100000018 == (int)privEingehendesDatenPaket.FloatWert())
                                             )
@@ -1332,11 +1332,11 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                             // cycle time multiplied by the index.
                                             if (privbWriteToMemory)
                                             {
-                                                sqlite_cmd_Mess.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "INSERT INTO messwerte (fehlercode, floatwert) VALUES({0}, {1});", (int)tmpEASYBusFehlerCode, (Double)privEingehendesDatenPaket.FloatWert());
+                                                sqlite_cmd_Mess.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "INSERT INTO messwerte (fehlercode, floatwert) VALUES({0}, {1});", (int)tmpEASYBusFehlerCode, privEingehendesDatenPaket.FloatWert());
                                             }
                                             else
                                             {
-                                                sqlite_cmd_Mess.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "INSERT INTO messwerte (zeit, messwertfehlercode, messwert) VALUES('{0:yyyy-MM-dd HH:mm:ss.fff}', {1}, {2});", dtJetztZeit.AddMilliseconds(privui64ZyklusZeitInMilliSekunden * privui64Index), (int)tmpEASYBusFehlerCode, (Double)privEingehendesDatenPaket.FloatWert());
+                                                sqlite_cmd_Mess.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "INSERT INTO messwerte (zeit, messwertfehlercode, messwert) VALUES('{0:yyyy-MM-dd HH:mm:ss.fff}', {1}, {2});", dtJetztZeit.AddMilliseconds(privui64ZyklusZeitInMilliSekunden * privui64Index), (int)tmpEASYBusFehlerCode, privEingehendesDatenPaket.FloatWert());
                                             }
                                             sqlite_cmd_Mess.ExecuteNonQuery();
                                             privui64Index++;
@@ -1358,7 +1358,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                                 // milliseconds, not with a packet count, so with a
                                                 // 10 ms cycle about 165 ms of silence already counts
                                                 // as a timeout.
-                                                UInt64 ui64PaketmengeWelcheInDerWartezeitDatenAnkomen = (UInt64)((double)WartezeitSeitDatenEmpfang.TotalMilliseconds / 15);
+                                                UInt64 ui64PaketmengeWelcheInDerWartezeitDatenAnkomen = (UInt64)(WartezeitSeitDatenEmpfang.TotalMilliseconds / 15);
                                                 // A timeout needs both conditions: less than one
                                                 // 3-byte fragment in the buffer, and a long silence.
                                                 // Partial data keeps the loop waiting.
@@ -1460,7 +1460,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                                     {
                                                         if (eEASYBusFehlerMeldungen.ErrorMesswert != tmpEASYBusDatenPaket.FehlerCode())
                                                         {
-                                                            privGDUSB1000Abstrahierung.Kommunikation.SendeBytesUeberSchnittstelle(new byte[1] { (byte)101 }, 1);
+                                                            privGDUSB1000Abstrahierung.Kommunikation.SendeBytesUeberSchnittstelle(new byte[1] { 101 }, 1);
                                                             privGDUSB1000Abstrahierung.Kommunikation.Schlafen(200);
                                                             privGDUSB1000Abstrahierung.Kommunikation.PufferLeeren();
                                                             dblMesswert = 100000019;
@@ -1532,7 +1532,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                                     // the messwerte table, including error packets.
                                                     if (bLeseEinzelneMessWerte)
                                                     {
-                                                        sqlite_cmd_Mess.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "INSERT INTO messwerte (fehlercode, floatwert) VALUES({0}, {1});", (int)(tmpEASYBusDatenPaket.FehlerCode()), (Double)tmpEASYBusDatenPaket.FloatWert());
+                                                        sqlite_cmd_Mess.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "INSERT INTO messwerte (fehlercode, floatwert) VALUES({0}, {1});", (int)(tmpEASYBusDatenPaket.FehlerCode()), tmpEASYBusDatenPaket.FloatWert());
                                                         sqlite_cmd_Mess.ExecuteNonQuery();
                                                         // Only error-free values feed the breath-period
                                                         // detection, and only after
@@ -1601,7 +1601,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                             else
                                             if (eEASYBusFehlerMeldungen.kein_Fehler != tmpEASYBusFehlerCode)
                                             {
-                                                sqlite_cmd_Mess.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "INSERT INTO messwerte (fehlercode, floatwert) VALUES({0}, {1});", (int)tmpEASYBusFehlerCode, (Double)1.00000019e8d);
+                                                sqlite_cmd_Mess.CommandText = string.Format(System.Globalization.NumberFormatInfo.InvariantInfo, "INSERT INTO messwerte (fehlercode, floatwert) VALUES({0}, {1});", (int)tmpEASYBusFehlerCode, 1.00000019e8d);
                                                 sqlite_cmd_Mess.ExecuteNonQuery();
                                                 break;//Sicherheitsstopp
                                             }
@@ -1614,7 +1614,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                         // loop leaves immediately.
                                         if (bAufzeichnungManuellBeenden)
                                         {
-                                            privGDUSB1000Abstrahierung.Kommunikation.SendeBytesUeberSchnittstelle(new byte[1] { (byte)101 }, 1);
+                                            privGDUSB1000Abstrahierung.Kommunikation.SendeBytesUeberSchnittstelle(new byte[1] { 101 }, 1);
                                             if (0 == privui64Index)
                                             {
                                                 break;
@@ -1667,8 +1667,8 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             // the cycle time. For example, 1000 values at 10 ms give 10000 ms,
                             // about 0.000116 days. This is then added to the OLE date of the start
                             // time.
-                            double dblMessungsZeitInMs = (double)(privui64Index / 8.64e7);
-                            dblMessungsZeitInMs *= (double)privui64ZyklusZeitInMilliSekunden;
+                            double dblMessungsZeitInMs = privui64Index / 8.64e7;
+                            dblMessungsZeitInMs *= privui64ZyklusZeitInMilliSekunden;
                             double dblStoppZeit = dblMessungsZeitInMs + dblSekundenMessZeit;
                             if (privbVerwendeSoftwareErmittelteStartZeit)
                             {
@@ -1711,7 +1711,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                 // closes the port, and then sends the reset command. The port is closed before
                 // that send, so the send depends on the communication layer and not on a port this
                 // method opened.
-                privGDUSB1000Abstrahierung.Kommunikation.SendeBytesUeberSchnittstelle(new byte[1] { (byte)101 }, 1);
+                privGDUSB1000Abstrahierung.Kommunikation.SendeBytesUeberSchnittstelle(new byte[1] { 101 }, 1);
                 privGDUSB1000Abstrahierung.Kommunikation.PufferLeeren();
                 //Sicherheits vorsichtsmaßnahme wenn Empfangsthread noch nicht zu End
                 privGDUSB1000Abstrahierung.Kommunikation.PortSchliessen();
