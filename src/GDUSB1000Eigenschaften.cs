@@ -233,12 +233,10 @@ namespace GDUSB1000
             // The device holds this value in 16 bits. The value is therefore first narrowed to
             // short and then widened back to Int32, so the cache always holds the value the device
             // can represent.
-            short i16UmrechnungswertFürGDUSB = 0;
             // In the default unchecked context the cast keeps only the low 16 bits and does not
             // throw. For example, 1000 stays 1000, 40000 becomes 40000 − 65536 = −25536, and 70000
             // becomes 4464.
-            i16UmrechnungswertFürGDUSB = (short)ini32MeterÜberNormalHöhenNull;
-            ini32MeterÜberNormalHöhenNull = i16UmrechnungswertFürGDUSB;
+            ini32MeterÜberNormalHöhenNull = (short)ini32MeterÜberNormalHöhenNull;
 
             MeterÜberNormalHöhenNull.WertSetzen(inFehlerMeldung, ini32MeterÜberNormalHöhenNull);
             LetzterSchreibZugriff = DateTime.UtcNow;

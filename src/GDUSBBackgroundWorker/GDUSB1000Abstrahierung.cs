@@ -153,18 +153,9 @@ namespace GDUSB1000.GDUSBBackgroundWorker
 
         private void GDUSB1000Abstrahierung_onEASYBusDatenÜbertragungBeendet(object source, EASYBusEventArgs e)
         {
-            // The forwarded event passes along the original packets from e. The copies made below
-            // are built but not used.
+            // The forwarded event passes along the original packets from e.
             if (onEASYBusDatenÜbertragungBeendet != null)
             {
-                //'Ausgehendes Datenpaket
-                clEASYBusDatenPaket ausgehend = new clEASYBusDatenPaket();
-                ausgehend.EASYBusDatenPaket(e.AusgehendesDatenPaket.Adresse(), e.AusgehendesDatenPaket.EASYBusBefehl(), e.AusgehendesDatenPaket.FloatWert(), e.AusgehendesDatenPaket.IntegerWert(), ePegelWandler.SolexSPO_6);
-
-                //'Eingehendes Datenpaket
-                clEASYBusDatenPaket eingehend = new clEASYBusDatenPaket();
-                eingehend.EASYBusDatenPaket(e.EingehendesDatenPaket.Adresse(), e.EingehendesDatenPaket.EASYBusBefehl(), e.EingehendesDatenPaket.FloatWert(), e.EingehendesDatenPaket.IntegerWert(), ePegelWandler.SolexSPO_6);
-
                 // Base-class transfers are passed on to this class's subscribers with a null
                 // sender and without the exception guard that EASYBusEventAuslösen provides.
                 onEASYBusDatenÜbertragungBeendet(null, new EASYBusEventArgs(e.ComPortNummer, e.Adresse, e.AusgehendesDatenPaket, e.EingehendesDatenPaket));
@@ -397,7 +388,6 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         eingehend = privKommunikation.HoleDatenPaketVonSchnittstelle(ref ausgehend);
 
                         double fWert = indblFloatWert;
-                        int iWert = ini32IntegerWert;
 
                         // Values of 256 and above come in already offset; subtracting 256 leaves
                         // the plain function code, so the lookup below works whether or not the
@@ -413,8 +403,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             // form the caller used. Example: code 4 goes out as 260.
                             fWert = 256 + (Int32)(geraeetespezifischeFunktion);
 
-                            iWert = ini32IntegerWert;
-                            ausgehend.EASYBusDatenPaket(inui8Adresse, eEASYBusBefehl.WSS96_GeraeteSpezifischeFunktion, fWert, iWert, ePegelWandler.SolexSPO_6);
+                            ausgehend.EASYBusDatenPaket(inui8Adresse, eEASYBusBefehl.WSS96_GeraeteSpezifischeFunktion, fWert, ini32IntegerWert, ePegelWandler.SolexSPO_6);
                             privKommunikation.SendeDatenPaketUeberSchnittstelle(ref ausgehend);
                             eingehend = privKommunikation.HoleDatenPaketVonSchnittstelle(ref ausgehend);
                             FehlerCode = eingehend.FehlerCode();
