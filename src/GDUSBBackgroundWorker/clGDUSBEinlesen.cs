@@ -771,11 +771,11 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         sqlite_cmd.ExecuteNonQuery();
 
                         UInt16 u16Version1 = 0, u16Version2 = 0;
-                        Int32 i32KennungDerSicherheit = 0;
+                        Int32 i32IntegerWert = 0;
                         UInt32 ui32SerienNummer;
                         string strBezeichner = "";
                         double dblScale = 0, dblOffset = 0;
-                        double dblEinheit = 0;
+                        double dblFloatWert = 0;
                         Int32 Meereshöhe = 0;
                         eEASYBusEinheiten Messbereicheinheit = default(eEASYBusEinheiten);
                         eEASYBusMessArten Messbereichmessart = eEASYBusMessArten.Undefiniert;
@@ -814,12 +814,12 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET version = {0}.{1}", u16Version1, u16Version2);
                         sqlite_cmd.ExecuteNonQuery();
                         //Messbereichminimum
-                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.MessBereichMin.Wert(out dblEinheit);
-                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET messbereichmin = {1}, fehlercodemessbereichmin = {0}", (Int32)tmpEASYBusFehlerCode, dblEinheit);
+                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.MessBereichMin.Wert(out dblFloatWert);
+                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET messbereichmin = {1}, fehlercodemessbereichmin = {0}", (Int32)tmpEASYBusFehlerCode, dblFloatWert);
                         sqlite_cmd.ExecuteNonQuery();
                         //Messbereichmaximum
-                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.MessBereichMax.Wert(out dblEinheit);
-                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET messbereichmax = {1}, fehlercodemessbereichmax = {0}", (Int32)tmpEASYBusFehlerCode, dblEinheit);
+                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.MessBereichMax.Wert(out dblFloatWert);
+                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET messbereichmax = {1}, fehlercodemessbereichmax = {0}", (Int32)tmpEASYBusFehlerCode, dblFloatWert);
                         sqlite_cmd.ExecuteNonQuery();
                         //Messbereicheinheit
                         tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.MessBereichEinheit.Einheit(out Messbereicheinheit);
@@ -830,12 +830,12 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET messbereichmessart = {1}, fehlercodemessbereichmessart = {0}", (Int32)tmpEASYBusFehlerCode, (Int32)Messbereichmessart);
                         sqlite_cmd.ExecuteNonQuery();
                         //Anzeigebereichminimum
-                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.AnzeigeBereichMin.Wert(out dblEinheit);
-                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzeigebereichmin = {1}, fehlercodeanzeigebereichmin = {0}", (Int32)tmpEASYBusFehlerCode, dblEinheit);
+                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.AnzeigeBereichMin.Wert(out dblFloatWert);
+                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzeigebereichmin = {1}, fehlercodeanzeigebereichmin = {0}", (Int32)tmpEASYBusFehlerCode, dblFloatWert);
                         sqlite_cmd.ExecuteNonQuery();
                         //Anzeigebereichmaximum
-                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.AnzeigeBereichMax.Wert(out dblEinheit);
-                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzeigebereichmax = {1}, fehlercodeanzeigebereichmax = {0}", (Int32)tmpEASYBusFehlerCode, dblEinheit);
+                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.AnzeigeBereichMax.Wert(out dblFloatWert);
+                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzeigebereichmax = {1}, fehlercodeanzeigebereichmax = {0}", (Int32)tmpEASYBusFehlerCode, dblFloatWert);
                         sqlite_cmd.ExecuteNonQuery();
                         //Anzeigebereicheinheit
                         tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.AnzeigeBereichEinheit.Einheit(out Messbereicheinheit);
@@ -846,8 +846,8 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzeigebereichmessart = {1}, fehlercodeanzeigebereichmessart = {0}", (Int32)tmpEASYBusFehlerCode, (Int32)Messbereichmessart);
                         sqlite_cmd.ExecuteNonQuery();
                         //DezimalPunktPosition
-                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.AnzeigeBereichMax.DezimalPunktPosition(out i32KennungDerSicherheit);
-                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzeigebereichdezimalpunktposition = {1}, fehlercodeanzeigebereichdezimalpunktposition = {0}", (Int32)tmpEASYBusFehlerCode, i32KennungDerSicherheit);
+                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.AnzeigeBereichMax.DezimalPunktPosition(out i32IntegerWert);
+                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzeigebereichdezimalpunktposition = {1}, fehlercodeanzeigebereichdezimalpunktposition = {0}", (Int32)tmpEASYBusFehlerCode, i32IntegerWert);
                         sqlite_cmd.ExecuteNonQuery();
                         //Offset
                         tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Offset.Wert(out dblOffset);
@@ -858,8 +858,8 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET scale = {1}, fehlercodescale = {0}", (Int32)tmpEASYBusFehlerCode, dblScale);
                         sqlite_cmd.ExecuteNonQuery();
                         //Meereshöhenkorrektur Aktiv
-                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.MeeresHöhenKorrekturAktiv(out i32KennungDerSicherheit);
-                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET MeterÜberNormalHöhenNullKorrekturAktiv = {1}, MeterÜberNormalHöhenNullKorrekturAktivFehlerCode = {0}", (Int32)tmpEASYBusFehlerCode, i32KennungDerSicherheit);
+                        tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.MeeresHöhenKorrekturAktiv(out i32IntegerWert);
+                        sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET MeterÜberNormalHöhenNullKorrekturAktiv = {1}, MeterÜberNormalHöhenNullKorrekturAktivFehlerCode = {0}", (Int32)tmpEASYBusFehlerCode, i32IntegerWert);
                         sqlite_cmd.ExecuteNonQuery();
                         //Meereshöhe
                         tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.MeeresHöhe(out Meereshöhe);
@@ -900,12 +900,12 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         //Lese Startzeit aus der Haupt Routine
                         DateTime uhrzeit = privdtSynchronisierteZeit;
 
-                        i32KennungDerSicherheit = 0;
-                        dblEinheit = uhrzeit.ToOADate();
+                        i32IntegerWert = 0;
+                        dblFloatWert = uhrzeit.ToOADate();
                         privAusgehendesDatenPaket.EASYBusDatenPaket(byAdresse,
                             privBefehlStartZeitSetzen,
-                            dblEinheit,
-                            i32KennungDerSicherheit,
+                            dblFloatWert,
+                            i32IntegerWert,
                             ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                         // Warte auf exakte Uhrzeit 
                         // und setze parallel die Start-Zeit
@@ -933,13 +933,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             privEingehendesDatenPaket);
 
                         //Lese Maximalen und Minimalen Wert aus, ob auf zwei Stellen Nach dem Komma gerundet wird
-                        dblEinheit = 0;
-                        i32KennungDerSicherheit = 0;
-                        int tempint32Out = -1;
+                        dblFloatWert = 0;
+                        i32IntegerWert = 0;
+                        int i32DezimalExponent = -1;
                         privAusgehendesDatenPaket.EASYBusDatenPaket(byAdresse,
                             eEASYBusBefehl.Befehle_Ohne_Nutzdaten_Sende_4_Bytes__Messwert,
-                            dblEinheit,
-                            i32KennungDerSicherheit,
+                            dblFloatWert,
+                            i32IntegerWert,
                             ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                         tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                         privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -953,21 +953,21 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         // The device reports a decimal exponent. Thresholds are scaled by 10 to
                         // that power and cut to integers, because they are sent in the integer
                         // field. For example, 12.345 with exponent 2 becomes 1234.
-                        tempint32Out = privEingehendesDatenPaket.IntegerWert();
-                        privdblSchwellWert1 = (int)(privdblSchwellWert1 * Math.Pow(10, tempint32Out));
-                        privdblSchwellWert2 = (int)(privdblSchwellWert2 * Math.Pow(10, tempint32Out));
-                        privdblSchwellWert3 = (int)(privdblSchwellWert3 * Math.Pow(10, tempint32Out));
-                        privdblSchwellWert4 = (int)(privdblSchwellWert4 * Math.Pow(10, tempint32Out));
+                        i32DezimalExponent = privEingehendesDatenPaket.IntegerWert();
+                        privdblSchwellWert1 = (int)(privdblSchwellWert1 * Math.Pow(10, i32DezimalExponent));
+                        privdblSchwellWert2 = (int)(privdblSchwellWert2 * Math.Pow(10, i32DezimalExponent));
+                        privdblSchwellWert3 = (int)(privdblSchwellWert3 * Math.Pow(10, i32DezimalExponent));
+                        privdblSchwellWert4 = (int)(privdblSchwellWert4 * Math.Pow(10, i32DezimalExponent));
 
-                        dblEinheit = 357;
+                        dblFloatWert = 357;
                         // The cycle time is sent as a 32-bit integer, so values above
                         // Int32.MaxValue do not survive the cast.
-                        i32KennungDerSicherheit = (int)privui64ZyklusZeitInMilliSekunden;
+                        i32IntegerWert = (int)privui64ZyklusZeitInMilliSekunden;
                         privAusgehendesDatenPaket.EASYBusDatenPaket(
                             byAdresse,
                             privBefehlSchnelleDatenAufzeichnungParameter,
-                            dblEinheit,
-                            i32KennungDerSicherheit,
+                            dblFloatWert,
+                            i32IntegerWert,
                             ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                         tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                         privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -977,16 +977,16 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             byAdresse,
                             privAusgehendesDatenPaket,
                             privEingehendesDatenPaket);
-                        dblEinheit = 358;
+                        dblFloatWert = 358;
                         // The start condition and start signal are combined by bitwise OR with
                         // 0xFF00 into one integer. They only stay apart if their bits do not
                         // overlap.
-                        i32KennungDerSicherheit = 0xFF00 | (int)privStartBedingung | (int)privStartSignal;
+                        i32IntegerWert = 0xFF00 | (int)privStartBedingung | (int)privStartSignal;
                         privAusgehendesDatenPaket.EASYBusDatenPaket(
                             byAdresse,
                             privBefehlSchnelleDatenAufzeichnungParameter,
-                            dblEinheit,
-                            i32KennungDerSicherheit,
+                            dblFloatWert,
+                            i32IntegerWert,
                             ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                         tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                         privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -1008,13 +1008,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 StartBedingungen.eStartBedingungen.ZWISCHEN_T1_UND_T2 == privStartBedingung
                                 )
                             {
-                                dblEinheit = 360;
-                                i32KennungDerSicherheit = (int)privdblSchwellWert1;
+                                dblFloatWert = 360;
+                                i32IntegerWert = (int)privdblSchwellWert1;
                                 privAusgehendesDatenPaket.EASYBusDatenPaket(
                                     byAdresse,
                                     privBefehlSchnelleDatenAufzeichnungParameter,
-                                    dblEinheit,
-                                    i32KennungDerSicherheit,
+                                    dblFloatWert,
+                                    i32IntegerWert,
                                     ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                                 tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                                 privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -1032,13 +1032,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 StartBedingungen.eStartBedingungen.ZWISCHEN_T1_UND_T2 == privStartBedingung
                                 )
                             {
-                                dblEinheit = 361;
-                                i32KennungDerSicherheit = (int)privdblSchwellWert2;
+                                dblFloatWert = 361;
+                                i32IntegerWert = (int)privdblSchwellWert2;
                                 privAusgehendesDatenPaket.EASYBusDatenPaket(
                                     byAdresse,
                                     privBefehlSchnelleDatenAufzeichnungParameter,
-                                    dblEinheit,
-                                    i32KennungDerSicherheit,
+                                    dblFloatWert,
+                                    i32IntegerWert,
                                     ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                                 tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                                 privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -1050,13 +1050,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             }
                         }
 
-                        dblEinheit = 359;
-                        i32KennungDerSicherheit = (int)privStoppBedingung | (int)privStoppSignal;
+                        dblFloatWert = 359;
+                        i32IntegerWert = (int)privStoppBedingung | (int)privStoppSignal;
                         privAusgehendesDatenPaket.EASYBusDatenPaket(
                             byAdresse,
                             privBefehlSchnelleDatenAufzeichnungParameter,
-                            dblEinheit,
-                            i32KennungDerSicherheit,
+                            dblFloatWert,
+                            i32IntegerWert,
                             ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                         tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                         privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -1080,13 +1080,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 StoppBedingungen.eStoppBedingung.STOPP_ZWISCHEN_T1_UND_T2 == privStoppBedingung
                                 )
                                 {
-                                    dblEinheit = 362;
-                                    i32KennungDerSicherheit = (int)privdblSchwellWert3;
+                                    dblFloatWert = 362;
+                                    i32IntegerWert = (int)privdblSchwellWert3;
                                     privAusgehendesDatenPaket.EASYBusDatenPaket(
                                         byAdresse,
                                         privBefehlSchnelleDatenAufzeichnungParameter,
-                                        dblEinheit,
-                                        i32KennungDerSicherheit,
+                                        dblFloatWert,
+                                        i32IntegerWert,
                                         ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                                     tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                                     privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -1104,13 +1104,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 StoppBedingungen.eStoppBedingung.STOPP_ZWISCHEN_T1_UND_T2 == privStoppBedingung
                                 )
                                 {
-                                    dblEinheit = 363;
-                                    i32KennungDerSicherheit = (int)privdblSchwellWert4;
+                                    dblFloatWert = 363;
+                                    i32IntegerWert = (int)privdblSchwellWert4;
                                     privAusgehendesDatenPaket.EASYBusDatenPaket(
                                         byAdresse,
                                         privBefehlSchnelleDatenAufzeichnungParameter,
-                                        dblEinheit,
-                                        i32KennungDerSicherheit,
+                                        dblFloatWert,
+                                        i32IntegerWert,
                                         ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                                     tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                                     privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -1124,13 +1124,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             }
                             else
                             {
-                                dblEinheit = 364;
-                                i32KennungDerSicherheit = (int)privui32StoppZeitInSekundenSchwellWert5;
+                                dblFloatWert = 364;
+                                i32IntegerWert = (int)privui32StoppZeitInSekundenSchwellWert5;
                                 privAusgehendesDatenPaket.EASYBusDatenPaket(
                                     byAdresse,
                                     privBefehlSchnelleDatenAufzeichnungParameter,
-                                    dblEinheit,
-                                    i32KennungDerSicherheit,
+                                    dblFloatWert,
+                                    i32IntegerWert,
                                     ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                                 tmpEASYBusFehlerCode = privGDUSB1000Abstrahierung.Kommunikation.SendeDatenPaketUeberSchnittstelle(ref privAusgehendesDatenPaket);
                                 privEingehendesDatenPaket = privGDUSB1000Abstrahierung.Kommunikation.HoleDatenPaketVonSchnittstelle(ref privAusgehendesDatenPaket);
@@ -1144,8 +1144,8 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         }
 
                         //Setze Status auf Schnelle Datenaufzeichnung Läuft
-                        dblEinheit = 356;
-                        i32KennungDerSicherheit = 1;
+                        dblFloatWert = 356;
+                        i32IntegerWert = 1;
                         uhrzeit = uhrzeit.AddSeconds(5);
                         // Warte auf exakte Uhrzeit 
                         // und setze parallel die Start-Zeit
@@ -1156,8 +1156,8 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                         privAusgehendesDatenPaket.EASYBusDatenPaket(
                             byAdresse,
                             privBefehlSchnelleDatenAufzeichnungParameter,
-                            dblEinheit,
-                            i32KennungDerSicherheit,
+                            dblFloatWert,
+                            i32IntegerWert,
                             ePegelWandler.EBPW_GDUSB1000_RX__Mess_TX);
                         //Sende die Zeit
                         Thread.Sleep(0);
