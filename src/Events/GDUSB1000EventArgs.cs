@@ -17,7 +17,7 @@ namespace GDUSB1000.Events
         private eStatusCode privProgrammStatusCode;
         private eEASYBusFehlerMeldungen privEASYBusFehlerMeldung;
         private Int32 privi32IntegerWert;
-        private double privdblFlaotWert;
+        private double privdblFloatWert;
 
         /// <summary>
         /// Konstruktor
@@ -30,7 +30,7 @@ namespace GDUSB1000.Events
             privProgrammStatusCode = inStatusCode;
             privEASYBusFehlerMeldung = inEASYBusFehlerMeldung;
             privi32IntegerWert = ini32IntegerWert;
-            privdblFlaotWert = indblFloatWert;
+            privdblFloatWert = indblFloatWert;
         }
 
         public UInt32 ComPortNummer
@@ -59,7 +59,7 @@ namespace GDUSB1000.Events
         /// </summary>
         public double dblFlaotWert
         {
-            get { return privdblFlaotWert; }
+            get { return privdblFloatWert; }
         }
     }
 }

@@ -205,7 +205,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
 
                         SQLiteCommand sqlite_cmd = new SQLiteCommand(sqlite_conn);
                         SQLiteCommand cmdMem = new SQLiteCommand(privsqliteMemoryConnection);
-                        int xxxAnzahlPacket = 0;
+                        int i32AnzahlPakete = 0;
                         // This flag comes from the recording. When true, every stored row is one
                         // value. When false, the rows come in groups of five, which the second
                         // branch merges into one output row.
@@ -235,7 +235,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
 
                             while (sqlite_datareader_mem.Read())
                             {
-                                xxxAnzahlPacket++;
+                                i32AnzahlPakete++;
                                 //Index
                                 unchecked
                                 {
@@ -276,9 +276,9 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                     // Every 5000 rows the thread gives up its time slice, which
                                     // keeps the UI and the other threads responsive during large
                                     // copies.
-                                    if (5000 <= xxxAnzahlPacket)
+                                    if (5000 <= i32AnzahlPakete)
                                     {
-                                        xxxAnzahlPacket = 0;
+                                        i32AnzahlPakete = 0;
                                         Thread.Sleep(0);
                                     }
                                 }
@@ -306,7 +306,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
 
                             while (sqlite_datareader_mem.Read())
                             {
-                                xxxAnzahlPacket++;
+                                i32AnzahlPakete++;
                                 //Index
                                 Int64 signedIndex = sqlite_datareader_mem.GetInt64(0);
                                 // In groups of five rows, id divided by 5 gives the group number.
@@ -352,9 +352,9 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 catch (Exception ex)
                                 {
                                 }
-                                if (5000 <= xxxAnzahlPacket)
+                                if (5000 <= i32AnzahlPakete)
                                 {
-                                    xxxAnzahlPacket = 0;
+                                    i32AnzahlPakete = 0;
                                     System.Threading.Thread.Sleep(0);
                                 }
                             }
@@ -616,14 +616,14 @@ namespace GDUSB1000.GDUSBBackgroundWorker
             privGUIUpdateThread.IsBackground = true;
             privGUIUpdateThread.Priority = ThreadPriority.BelowNormal;
 
-            double dblSekundenMessZeit = 0;
+            double dblTatsächlicheStartZeit = 0;
             privui32SerienNummer = 0;
             double dblMaxWert = -19999;
             double dblMinWert = 19999;
             byte byAdresse = 1;
             double dblMesswert = 0;
             Int32 iMesswert = 0;
-            uint i32ZeitWartenAufDatenInMs = 125;
+            uint ui32ZeitWartenAufDatenInMs = 125;
             DateTime dtLetzterDatenEmpfangsZeitPunkt = DateTime.UtcNow;
             // The device first talks at 4800 baud for setup. After the start command the port is
             // reopened at 230400 for the bulk stream.
@@ -1283,13 +1283,13 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                                 sqlite_conn.Open();
                                                 // The start time arrives as an OLE Automation date,
                                                 // which counts days since 1899-12-30. The same float
-                                                // is kept in dblSekundenMessZeit and later used as
-                                                // the base for every displayed timestamp and for the
-                                                // stop time.
+                                                // is kept in dblTatsächlicheStartZeit and later used
+                                                // as the base for every displayed timestamp and for
+                                                // the stop time.
                                                 sqlite_cmd.CommandText = string.Format(CultureInfo.InvariantCulture, "UPDATE einstellungen SET startzeit = \"{0:yyyy-MM-dd HH:mm:ss.fff}\"", DateTime.FromOADate(privEingehendesDatenPaket.FloatWert()));
                                                 sqlite_cmd.ExecuteNonQuery();
                                                 sqlite_conn.Close();
-                                                dblSekundenMessZeit = privEingehendesDatenPaket.FloatWert();
+                                                dblTatsächlicheStartZeit = privEingehendesDatenPaket.FloatWert();
                                                 privui64Index++;
                                             }
                                             else
@@ -1405,22 +1405,22 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                                     if (95 <= dblCPULast)
                                                     {
                                                         //Erhöhe Wartzeit
-                                                        if (i32ZeitWartenAufDatenInMs < 1000)
+                                                        if (ui32ZeitWartenAufDatenInMs < 1000)
                                                         {
-                                                            i32ZeitWartenAufDatenInMs += 5;
+                                                            ui32ZeitWartenAufDatenInMs += 5;
                                                         }
                                                     }
                                                     else
                                                     {
                                                         if (70 >= dblCPULast)
                                                         {
-                                                            if (50 < i32ZeitWartenAufDatenInMs)
+                                                            if (50 < ui32ZeitWartenAufDatenInMs)
                                                             {
-                                                                i32ZeitWartenAufDatenInMs--;
+                                                                ui32ZeitWartenAufDatenInMs--;
                                                             }
                                                         }
                                                     }
-                                                    privGDUSB1000Abstrahierung.Kommunikation.Schlafen(i32ZeitWartenAufDatenInMs);
+                                                    privGDUSB1000Abstrahierung.Kommunikation.Schlafen(ui32ZeitWartenAufDatenInMs);
                                                     // A manual end stops the loop here only when the
                                                     // receive buffer is already empty, so data the
                                                     // device still sends gets drained first.
@@ -1584,7 +1584,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                                         tempInt64 = (Int64)(privui64Index * privui64ZyklusZeitInMilliSekunden);
                                                         if (!privbVerwendeSoftwareErmittelteStartZeit)
                                                         {
-                                                            privdtZeitPunkt = DateTime.FromOADate(dblSekundenMessZeit).AddMilliseconds(tempInt64);
+                                                            privdtZeitPunkt = DateTime.FromOADate(dblTatsächlicheStartZeit).AddMilliseconds(tempInt64);
                                                         }
                                                         else
                                                         {
@@ -1605,7 +1605,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                                 sqlite_cmd_Mess.ExecuteNonQuery();
                                                 break;//Sicherheitsstopp
                                             }
-                                            privGDUSB1000Abstrahierung.Kommunikation.Schlafen(i32ZeitWartenAufDatenInMs);
+                                            privGDUSB1000Abstrahierung.Kommunikation.Schlafen(ui32ZeitWartenAufDatenInMs);
 
                                         }
                                         #endregion bei Datenstau und Zeit größer als ZyklusZeit im neuen Versuch lesen
@@ -1642,7 +1642,7 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                             privbEinzelneMessWerte = bNeueEinzelneMessWerte;
                             if (!privbVerwendeSoftwareErmittelteStartZeit)
                             {
-                                privdblStartZeit = dblSekundenMessZeit;
+                                privdblStartZeit = dblTatsächlicheStartZeit;
                             }
                             else
                             {
@@ -1662,23 +1662,22 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                                 privui64Index = 0;
                             }
 
-                            // Despite its name, this value is in days. The index is divided by
-                            // 8.64e7, the number of milliseconds in a day, and then multiplied by
-                            // the cycle time. For example, 1000 values at 10 ms give 10000 ms,
-                            // about 0.000116 days. This is then added to the OLE date of the start
-                            // time.
-                            double dblMessungsZeitInMs = privui64Index / 8.64e7;
-                            dblMessungsZeitInMs *= privui64ZyklusZeitInMilliSekunden;
-                            double dblStoppZeit = dblMessungsZeitInMs + dblSekundenMessZeit;
+                            // The index is divided by 8.64e7, the number of milliseconds in a
+                            // day, and then multiplied by the cycle time. For example, 1000 values
+                            // at 10 ms give 10000 ms, about 0.000116 days. This is then added to
+                            // the OLE date of the start time.
+                            double dblMessungsZeitInTagen = privui64Index / 8.64e7;
+                            dblMessungsZeitInTagen *= privui64ZyklusZeitInMilliSekunden;
+                            double dblStoppZeit = dblMessungsZeitInTagen + dblTatsächlicheStartZeit;
                             if (privbVerwendeSoftwareErmittelteStartZeit)
                             {
-                                dblStoppZeit = dblMessungsZeitInMs + dtJetztZeit.ToOADate();
+                                dblStoppZeit = dblMessungsZeitInTagen + dtJetztZeit.ToOADate();
                                 privdblStartZeit = dtJetztZeit.ToOADate();
                             }
                             sqlite_conn.Open();
                             // With no counted values, the stop time written is the requested
                             // synchronised start time plus 5 s instead of a computed value.
-                            if (0 < dblMessungsZeitInMs)
+                            if (0 < dblMessungsZeitInTagen)
                             {
                                 sqlite_cmd.CommandText = string.Format(System.Globalization.CultureInfo.InvariantCulture, "UPDATE einstellungen SET anzahlderwerte = {0}, stoppzeit = \"{1:yyyy-MM-dd HH:mm:ss.fff}\"", privui64Index, DateTime.FromOADate(dblStoppZeit));
                             }
@@ -1892,10 +1891,10 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                 //Falls die Adresse sich ändern kann in einer Suchroutine, muss in den Thread
                 privbAdresse = inbAdresse;
                 //Culture of the parent thread
-                System.Globalization.CultureInfo clturePareant = System.Threading.Thread.CurrentThread.CurrentUICulture;
+                System.Globalization.CultureInfo cultureParent = System.Threading.Thread.CurrentThread.CurrentUICulture;
 
                 privDatenLeseThread = new System.Threading.Thread(new System.Threading.ThreadStart(GDUSB1000EinstellungenEinlesen));
-                privDatenLeseThread.CurrentUICulture = clturePareant;
+                privDatenLeseThread.CurrentUICulture = cultureParent;
                 privDatenLeseThread.IsBackground = true;
                 privGDUSB1000Abstrahierung.onEASYBusDatenÜbertragungBeendet -= this.privGDUSB1000Abstrahierung_onEASYBusDatenÜbertragungBeendet;
                 privGDUSB1000Abstrahierung.onEASYBusDatenÜbertragungBeendet += this.privGDUSB1000Abstrahierung_onEASYBusDatenÜbertragungBeendet;
@@ -1935,11 +1934,11 @@ namespace GDUSB1000.GDUSBBackgroundWorker
                     privEinzelMessWerteEinlesenThread.Abort();
                 }
                 privbEinzelMessWerteEinlesen = true;
-                System.Globalization.CultureInfo clturePareant = System.Threading.Thread.CurrentThread.CurrentUICulture;
+                System.Globalization.CultureInfo cultureParent = System.Threading.Thread.CurrentThread.CurrentUICulture;
                 privEinzelMessWerteEinlesenThread = new System.Threading.Thread(new System.Threading.ThreadStart(this.EinzelMessWerteEinlesen));
                 privEinzelMessWerteEinlesenThread.IsBackground = true;
                 privEinzelMessWerteEinlesenThread.Start();
-                privEinzelMessWerteEinlesenThread.CurrentUICulture = clturePareant;
+                privEinzelMessWerteEinlesenThread.CurrentUICulture = cultureParent;
             }
         }
 
